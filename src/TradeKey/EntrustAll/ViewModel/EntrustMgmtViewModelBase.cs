@@ -1,0 +1,4 @@
+namespace EntrustAll.ViewModel
+{
+    public delegate void SetCurFoucusDelegate(string type);
+}
