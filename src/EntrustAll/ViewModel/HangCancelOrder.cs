@@ -5,7 +5,7 @@ using COM.T2;
 using COM.TradeCore;
 using COM.XmlOperate;
 using EIRT.Controls.BizHelper;
-using Eirt.SpotSale.T2;
+using Erit.SpotSale.T2;
 using Eirt.SpotSale.ViewModelBase;
 using Eirt.Trade.HangCtrl;
 using EntrustAll.Model;
@@ -69,7 +69,7 @@ namespace EntrustAll.ViewModel
             isMoreGetting = true;
             index += T2Data.OnceQueryAmount;
             this.Visloading = Visibility.Visible;
-            if (!T2Func.QueryCancel(new OnReceivedDataTableDelegate(CallbackMore), "10", this.index))
+            if (!T2Func.QueryCancelByCode(new OnReceivedDataTableDelegate(CallbackMore), ProdCode, "10", this.index))
             {
                 this.isLast = false;
                 this.isMoreGetting = false;
@@ -79,7 +79,7 @@ namespace EntrustAll.ViewModel
 
         private void CallbackMore(IT2ESBMessage esbmsg, DataTable dataTable)
         {
-            T2Helper.ChangeCMDDateTable(T2FuncPara.QueryCancelOrder, dataTable);
+            T2Helper.ChangeCMDDateTable(T2FuncCons.QueryCancelOrder, dataTable);
 
             if (dataTable == null || dataTable.Rows.Count < 1)
             {

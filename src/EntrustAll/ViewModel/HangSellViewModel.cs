@@ -11,6 +11,7 @@ using HSUCF.Communication;
 using Eirt.Trade.HangT2;
 using Eirt.Trade.HangCtrl;
 using System.Data;
+using T2FuncCons = Erit.SpotSale.T2.T2FuncCons;
 
 namespace EntrustAll.ViewModel
 {
@@ -64,7 +65,7 @@ namespace EntrustAll.ViewModel
                 result = string.Format(IniOperate.GetContentStr(CNResource.LstTipBase, "AmountLTMin"), this.Amount, this.minAmount);
                 return false;
             }
-            if (TradeSettings.IsCheckMaxAmount)
+            if (HangSettings.IsCheckMaxAmount)
             {
                 if (this.Amount > base.MaxAmount)
                 {
@@ -84,7 +85,7 @@ namespace EntrustAll.ViewModel
                 return false;
             }
             //价格是否 小于跌停或大于涨停 
-            if (TradeSettings.IsCheckPrice)
+            if (HangSettings.IsCheckPrice)
             {
                 if (this.Price > this.UpPrice || Price < this.DownPrice)
                 {

@@ -1,17 +1,17 @@
 using System;
-using COM.Interface.Attribute;
 using COM.Model;
 using COM.XmlOperate;
 using DB.Database;
-using PRIVIRIO.Controls.BizHelper;
-using PRIVIRIO.Controls.Converter;
-using PRIVIRIO.Controls.ViewModel;
-using Privirio.Trade.HangCtrl;
-using Privirio.Trade.HangT2;
+using EIRT.Controls.BizHelper;
+using EIRT.Controls.Converter;
+using EIRT.Controls.ViewModel;
+using Eirt.Trade.HangCtrl;
+using Eirt.Trade.HangT2;
 using System.Data;
 using HSUCF.Communication;
-using Galriro.SpotSale.T2;
+using Erit.SpotSale.T2;
 using COM.T2;
+using T2FuncCons = Erit.SpotSale.T2.T2FuncCons;
 
 namespace EntrustAll.ViewModel
 {
@@ -100,7 +100,7 @@ namespace EntrustAll.ViewModel
             string flag = IsNoName ? "2":"1";
             
             int needSelectAccountPasswordType;
-            isOK = Privirio.Trade.HangT2.T2Func.SubmitHangEntrust(this.SelectAccount.TradeAccount, this.StockCode, this.Amount, this.Price,
+            isOK = Eirt.Trade.HangT2.T2Func.SubmitHangEntrust(this.SelectAccount.TradeAccount, this.StockCode, this.Amount, this.Price,
                 "1", "1", flag, string.Empty, string.Empty, out result, out needSelectAccountPasswordType);
             return isOK;
         }
@@ -252,7 +252,7 @@ namespace EntrustAll.ViewModel
             {
                 if (account != "" && account != null)
                 {
-                    if (!Galriro.SpotSale.T2.T2Func.GetMaxEntrust(account, code, Price, CallbackMaxEntrust, "10"))
+                    if (!Erit.SpotSale.T2.T2Func.GetMaxEntrust(account, code, Price, CallbackMaxEntrust, "10"))
                     {
                         T2Helper.ChangeCMDDateTable(T2FuncCons.GetMaxEntrust, null);
                         MaxAmount = 0;
@@ -264,7 +264,7 @@ namespace EntrustAll.ViewModel
 
         private void GetGoodInfo(string code)
         {
-            if (!Galriro.SpotSale.T2.T2Func.GetGoodsInfo(code, CallbackGoodInfo, "10"))
+            if (!Erit.SpotSale.T2.T2Func.GetGoodsInfo(code, CallbackGoodInfo, "10"))
             {
                 MaketId = string.Empty;
                 T2Helper.ChangeCMDDateTable(T2FuncCons.QueryCanApply, null);

@@ -11,7 +11,6 @@ using COM.XmlOperate;
 using EIRT.Controls.BizHelper;
 using Eirt.Trade.HangCtrl;
 using Eirt.Trade.HangT2;
-using Eirt.Trade.Query;
 using HSUCF.WPF.Controls;
 using HSUCF.WPF.Core;
 
@@ -48,7 +47,7 @@ namespace EntrustAll.ViewModel
                         }
                         else
                         {
-                            result = IniOperate.GetDisplaySetting("PreSell", "EntrustOK", enumBizType.XHTY);
+                            result = IniOperate.GetDisplaySetting("PreSell", "EntrustFail", enumBizType.XHTY);
                         }
                         MsgHelper.ShowMsg(string.Format("{0}\r\n{1}", result, msg));
                     }

@@ -11,6 +11,7 @@ using COM.Model.TradeModel;
 using COM.XmlOperate;
 using EIRT.Controls;
 using EIRT.Controls.BizHelper;
+using ContrlOperate = EIRT.Controls.ContrlOperate;
 using Eirt.Trade.HangCtrl;
 
 namespace EntrustAll.View
@@ -165,7 +166,7 @@ public partial class PgPreBuy : Page, IUpdataUC
         if (vm == null)
             return;
 
-        var SelectModel = dgHold.SelectedItem;
+        var SelectModel = dgPre.SelectedItem;
         if (SelectModel == null || !(SelectModel is HangPreBuyModel))
         {
             return;

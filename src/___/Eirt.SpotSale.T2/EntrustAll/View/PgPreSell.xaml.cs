@@ -10,6 +10,7 @@ using COM.Model.TradeModel;
 using COM.XmlOperate;
 using EIRT.Controls;
 using EIRT.Controls.BizHelper;
+using ContrlOperate = EIRT.Controls.ContrlOperate;
 using Eirt.Trade.HangCtrl;
 
 namespace EntrustAll.View
@@ -159,7 +160,7 @@ public partial class PgPreSell : Page, IUpdataUC
         if (vm == null)
             return;
 
-        var SelectModel = dgHold.SelectedItem;
+        var SelectModel = dgPreSell.SelectedItem;
         if (SelectModel == null || !(SelectModel is HangPreBuyModel))
         {
             return;

@@ -2,17 +2,13 @@ using COM.Interface;
 using COM.Model;
 using COM.TradeCore;
 using COM.XmlOperate;
-using DB.Database.ConditionEntrust;
 using EIRT.Controls;
 using EIRT.Controls.ContrlOperate;
 using EIRT.Controls.Dialog.Model;
-using EIRT.Controls.HsTradeModel;
 using EIRT.Controls.BizHelper;
 using EntrustAll.ViewModel;
 using Eirt.Trade.HangCtrl;
 using Eirt.Trade.HangT2;
-using HSUCF.Communication.Dtos.Rule;
-using HSUCF.Hscf.Extend.Data;
 using HSUCF.WPF.Controls;
 using HSUCF.WPF.Core;
 using System;
@@ -25,10 +21,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using HSUCF.Communication.Dtos.Query;
 using EIRT.Controls.Dialog;
-using HSUCF.WPF.Structure;
-using Eirt.Trade.HangStrategy;
 
 namespace EntrustAll.View
 {
