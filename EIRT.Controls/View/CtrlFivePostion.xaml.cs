@@ -1,0 +1,45 @@
+using COM.Model;
+using EIRT.Controls.ViewModel;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace EIRT.Controls.View
+{
+    /// <summary>
+    /// 五档行情：卖五至卖一在上，买一至买五在下
+    /// </summary>
+    public partial class CtrlFivePostion : UserControl
+    {
+        /// <summary>
+        /// 点击价格或数量
+        /// </summary>
+        public event Action<EntrustParaType, decimal> PriceClick;
+
+        public CtrlFivePostion()
+        {
+            InitializeComponent();
+            this.DataContext = FivePostionViewModel.GetInstance();
+        }
+
+        private void Price_Click(object sender, MouseButtonEventArgs e)
+        {
+            this.RaiseClick(EntrustParaType.Price, sender);
+        }
+
+        private void Amount_Click(object sender, MouseButtonEventArgs e)
+        {
+            this.RaiseClick(EntrustParaType.Amount, sender);
+        }
+
+        private void RaiseClick(EntrustParaType type, object sender)
+        {
+            object value = ((FrameworkElement)sender).Tag;
+            if (this.PriceClick != null && value != null)
+            {
+                this.PriceClick(type, Convert.ToDecimal(value));
+            }
+        }
+    }
+}
