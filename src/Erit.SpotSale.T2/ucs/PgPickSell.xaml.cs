@@ -64,6 +64,8 @@ namespace EntrustAll.View
             this.dgAsset.DataContext = vm.EntrustDg;
             this.dgDeal.DataContext = vm.VmDeal;
             this.dgOrder.DataContext = vm.VmOrder;
+            //摘单的挂单列表
+            FormatterHelper.DisplayDatagrid(this.dgData.Columns, "dgvHangTradeList", Eirt.Trade.HangT2.T2FuncCons.QueryHangList);
         }
 
         /// <summary>

@@ -177,6 +177,7 @@ namespace EntrustAll.ViewModel
 					base.Amount = preSum;
 				}
 				LstHang = holdLst;
+				setCurFoucus?.Invoke(preChecks.Count > 0 ? "2" : "1");
 			}
 		}
 

@@ -37,6 +37,7 @@ namespace EntrustAll.View
                 txtPrice.SetBinding(HsNumericUpDown.WidthProperty, binding);
             }
             this.DataContext = vm;
+            vm.PriceFocus += () => txtPrice.Focus();
             vm.SetPriceFocus();
 
             ctrlTime.PriceClick += new Action<EntrustParaType, decimal>(vm.DealClick);

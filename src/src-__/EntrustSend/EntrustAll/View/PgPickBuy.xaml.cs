@@ -53,6 +53,7 @@ namespace EntrustAll.View
             DataContext = vm;
             //设置焦点
             this.vm.setCurFoucus += new SetCurFoucusDelegate(setCurFoucus);
+            vm.PriceFocus += () => txtPrice.Focus();
             vm.SetPriceFocus();
             //设置摘单的方向
             vm.EntrustBS = entrustBs;
