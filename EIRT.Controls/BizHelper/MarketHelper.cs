@@ -43,8 +43,7 @@ namespace EIRT.Controls.BizHelper
                         ProdCode = dt.GetColStringValue(row, "goods_code"),
                         ProdName = dt.GetColStringValue(row, "goods_name"),
                         MarketId = dt.GetColStringValue(row, "market_id"),
-                        SharesPerHand = dt.GetColIntValue(row, "shares_per_hand", 1, true),
-                        PreClose = dt.GetColDecimalValue(row, "pre_close_price")
+                        SharesPerHand = dt.GetColIntValue(row, "shares_per_hand", 1, true)
                     });
                 }
             });

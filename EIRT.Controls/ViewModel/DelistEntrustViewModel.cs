@@ -13,11 +13,6 @@ namespace EIRT.Controls.ViewModel
     {
         private readonly bool isBuy;
         private readonly Action<SpotData> handler;
-        private Stock curStock;
-        private decimal latestPrice;
-        private string upDownPer = string.Empty;
-        private decimal upPrice;
-        private decimal downPrice;
 
         /// <param name="isBuy">买入页（委托表只列买入委托），否则卖出页</param>
         public DelistEntrustViewModel(bool isBuy)
@@ -34,87 +29,22 @@ namespace EIRT.Controls.ViewModel
         /// </summary>
         public QueryDgViewModel VmOrder { get; private set; }
 
-        public Stock CurStock
-        {
-            get { return this.curStock; }
-            set
-            {
-                if (this.curStock == value)
-                {
-                    return;
-                }
+        /// <summary>
+        /// 当前行情证券（跟随行情界面选择的证券）
+        /// </summary>
+        public Stock CurStock { get; private set; }
 
-                this.curStock = value;
-                this.OnPropertyChanged("CurStock");
-            }
-        }
-
-        public decimal LatestPrice
-        {
-            get { return this.latestPrice; }
-            set
-            {
-                if (this.latestPrice == value)
-                {
-                    return;
-                }
-
-                this.latestPrice = value;
-                this.OnPropertyChanged("LatestPrice");
-            }
-        }
+        public decimal LatestPrice { get; private set; }
 
         /// <summary>
-        /// 涨跌幅，如 "+1.23%"
+        /// 涨跌幅，如 +1.23%
         /// </summary>
-        public string UpDownPer
-        {
-            get { return this.upDownPer; }
-            set
-            {
-                if (this.upDownPer == value)
-                {
-                    return;
-                }
+        public string UpDownPer { get; private set; }
 
-                this.upDownPer = value;
-                this.OnPropertyChanged("UpDownPer");
-            }
-        }
+        public decimal UpPrice { get; private set; }
 
-        public decimal UpPrice
-        {
-            get { return this.upPrice; }
-            set
-            {
-                if (this.upPrice == value)
-                {
-                    return;
-                }
+        public decimal DownPrice { get; private set; }
 
-                this.upPrice = value;
-                this.OnPropertyChanged("UpPrice");
-            }
-        }
-
-        public decimal DownPrice
-        {
-            get { return this.downPrice; }
-            set
-            {
-                if (this.downPrice == value)
-                {
-                    return;
-                }
-
-                this.downPrice = value;
-                this.OnPropertyChanged("DownPrice");
-            }
-        }
-
-        /// <summary>
-        /// 行情界面换了证券：改订阅
-        /// </summary>
         private void OnQuoteStockChange(Stock stock, EventArgs args)
         {
             if (this.CurStock != null)
@@ -141,6 +71,7 @@ namespace EIRT.Controls.ViewModel
             this.DownPrice = data == null ? 0 : data.downLimit;
             this.UpDownPer = data == null || data.preClose == 0 ? string.Empty
                 : ((this.LatestPrice - data.preClose) / data.preClose).ToString("+0.00%;-0.00%;0.00%");
+            this.OnPropertyChanged(null);
             this.VmOrder.Query(T2FuncCons.QueryTodayOrder, string.Empty);
             if (this.VmOrder.Data != null)
             {

@@ -11,7 +11,6 @@ namespace EIRT.Controls.ViewModel
     {
         private static readonly string[] levelNames = { "一", "二", "三", "四", "五" };
         private static readonly FivePostionViewModel instance = new FivePostionViewModel();
-        private bool isSell;
 
         private FivePostionViewModel()
         {
@@ -39,24 +38,6 @@ namespace EIRT.Controls.ViewModel
         /// </summary>
         public ObservableCollection<FivePostionModel> LstBuy { get; private set; }
 
-        /// <summary>
-        /// 当前页面是卖出页（对手为买盘），由 InitFivePostion 设置
-        /// </summary>
-        public bool IsSell
-        {
-            get { return this.isSell; }
-            private set
-            {
-                if (this.isSell == value)
-                {
-                    return;
-                }
-
-                this.isSell = value;
-                this.OnPropertyChanged("IsSell");
-            }
-        }
-
         public decimal GetBuyOnePrice()
         {
             return this.LstBuy[0].Price;
@@ -80,11 +61,10 @@ namespace EIRT.Controls.ViewModel
         }
 
         /// <summary>
-        /// 清空五档并记下页面方向
+        /// 清空五档（isSell：页面方向，卖出页为 true）
         /// </summary>
         public void InitFivePostion(bool isSell)
         {
-            this.IsSell = isSell;
             this.UpdataUI(null, 0);
         }
 

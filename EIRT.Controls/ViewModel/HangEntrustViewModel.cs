@@ -22,7 +22,7 @@ namespace EIRT.Controls.ViewModel
     /// <summary>
     /// 挂牌/摘牌下单页面的基类：输入、行情、下方四个表格、导出
     /// </summary>
-    public class HangEntrustViewModel : ViewModelBase, ISendEntrust, IExport2File, IExport2FileWithName
+    public abstract class HangEntrustViewModel : ViewModelBase, ISendEntrust, IExport2File, IExport2FileWithName
     {
         /// <summary>
         /// 下方表格（DgIndex 0 持仓、1 委托、2 资金、3 成交）的功能号、表格名、名称键
@@ -280,26 +280,11 @@ namespace EIRT.Controls.ViewModel
         #endregion
 
         #region 页面
-        public virtual void LoadPage()
-        {
-            HQForTradeHelper.Instance.ReciveCurStock += this.UpdatePirce;
-            this.SubHQ(true);
-        }
+        public abstract void LoadPage();
 
-        public virtual void UnLoadPage()
-        {
-            HQForTradeHelper.Instance.ReciveCurStock -= this.UpdatePirce;
-        }
+        public abstract void UnLoadPage();
 
-        public virtual void RefreshCurrent()
-        {
-            this.SubHQ(false);
-            this.OnDgIndexChange(this.DgIndex);
-            if (this.SelectAccount != null)
-            {
-                this.GetBalance(this.StockCode, this.SelectAccount.TradeAccount);
-            }
-        }
+        public abstract void RefreshCurrent();
 
         public virtual void Refresh()
         {
@@ -366,17 +351,11 @@ namespace EIRT.Controls.ViewModel
         #endregion
 
         #region 变化处理
-        protected virtual void OnStockCodeChange(string code)
-        {
-        }
+        protected abstract void OnStockCodeChange(string code);
 
-        protected virtual void OnPriceChange(decimal value)
-        {
-        }
+        protected abstract void OnPriceChange(decimal value);
 
-        protected virtual void OnSelectAccountChange(TradeAccountModel model)
-        {
-        }
+        protected abstract void OnSelectAccountChange(TradeAccountModel model);
 
         /// <summary>
         /// 账号只列该市场的（市场为空列全部），当前账号不在其中时选第一个
@@ -482,27 +461,9 @@ namespace EIRT.Controls.ViewModel
         #endregion
 
         #region 下单
-        public virtual bool CheckAmount(ref string result)
-        {
-            if (this.Amount <= 0)
-            {
-                result = CNResource.LstTipBase.GetContentStr("AmountLT0");
-                return false;
-            }
+        public abstract bool CheckAmount(ref string result);
 
-            return true;
-        }
-
-        public virtual bool CheckPrice(ref string result)
-        {
-            if (this.Price <= 0)
-            {
-                result = CNResource.LstTipBase.GetContentStr("PriceLT0");
-                return false;
-            }
-
-            return true;
-        }
+        public abstract bool CheckPrice(ref string result);
 
         /// <summary>
         /// 提交按钮：检查输入，通过后走单笔委托流程
@@ -524,17 +485,9 @@ namespace EIRT.Controls.ViewModel
             return HangSettings.SumbitEntrustInfo;
         }
 
-        public virtual string GetMsg()
-        {
-            return string.Empty;
-        }
+        public abstract string GetMsg();
 
-        public virtual bool SendEntrust(out string result)
-        {
-            result = string.Empty;
-            this.isOK = false;
-            return false;
-        }
+        public abstract bool SendEntrust(out string result);
 
         public virtual void SetBusy(bool isBusy)
         {

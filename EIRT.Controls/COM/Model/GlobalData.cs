@@ -62,7 +62,6 @@ namespace COM.Model
                     lst.Add(new TradeAccountModel
                     {
                         TradeAccount = dt.GetColStringValue(row, "trade_account"),
-                        HolderName = dt.GetColStringValue(row, "holder_name"),
                         MarketId = dt.GetColStringValue(row, "market_id")
                     });
                 }

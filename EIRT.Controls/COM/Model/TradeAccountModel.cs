@@ -5,8 +5,6 @@ namespace COM.Model
     {
         public string TradeAccount { get; set; }
 
-        public string HolderName { get; set; }
-
         public string MarketId { get; set; }
 
         public override string ToString()

@@ -36,8 +36,6 @@ namespace DB.Database
         /// <summary>每手数量</summary>
         public int SharesPerHand { get; set; }
 
-        public decimal PreClose { get; set; }
-
         /// <summary>卖一价</summary>
         public decimal SellPic { get; set; }
 
