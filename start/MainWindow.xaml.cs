@@ -84,8 +84,8 @@ namespace EntrustAll.Start
             }
 
             string result;
-            bool isOK = export.Export2Excel(dialog.FileName, out result);
-            HsMessageBox.Show(this, isOK ? "导出成功" : result, EirtConfig.MsgInfo, MessageBoxButton.OK);
+            export.Export2Excel(dialog.FileName, out result);
+            HsMessageBox.Show(this, result, EirtConfig.MsgInfo, MessageBoxButton.OK);
         }
     }
 }
