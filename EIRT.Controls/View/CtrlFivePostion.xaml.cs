@@ -25,20 +25,20 @@ namespace EIRT.Controls.View
 
         private void Price_Click(object sender, MouseButtonEventArgs e)
         {
-            this.RaiseClick(EntrustParaType.Price, sender);
+            RaiseClick(this.PriceClick, EntrustParaType.Price, sender);
         }
 
         private void Amount_Click(object sender, MouseButtonEventArgs e)
         {
-            this.RaiseClick(EntrustParaType.Amount, sender);
+            RaiseClick(this.PriceClick, EntrustParaType.Amount, sender);
         }
 
-        private void RaiseClick(EntrustParaType type, object sender)
+        internal static void RaiseClick(Action<EntrustParaType, decimal> priceClick, EntrustParaType type, object sender)
         {
             object value = ((FrameworkElement)sender).Tag;
-            if (this.PriceClick != null && value != null)
+            if (priceClick != null && value != null)
             {
-                this.PriceClick(type, Convert.ToDecimal(value));
+                priceClick(type, Convert.ToDecimal(value));
             }
         }
     }

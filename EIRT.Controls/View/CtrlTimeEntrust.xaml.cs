@@ -37,21 +37,12 @@ namespace EIRT.Controls.View
 
         private void Price_Click(object sender, MouseButtonEventArgs e)
         {
-            this.RaiseClick(EntrustParaType.Price, sender);
+            CtrlFivePostion.RaiseClick(this.PriceClick, EntrustParaType.Price, sender);
         }
 
         private void Amount_Click(object sender, MouseButtonEventArgs e)
         {
-            this.RaiseClick(EntrustParaType.Amount, sender);
-        }
-
-        private void RaiseClick(EntrustParaType type, object sender)
-        {
-            object value = ((FrameworkElement)sender).Tag;
-            if (this.PriceClick != null && value != null)
-            {
-                this.PriceClick(type, Convert.ToDecimal(value));
-            }
+            CtrlFivePostion.RaiseClick(this.PriceClick, EntrustParaType.Amount, sender);
         }
     }
 }
