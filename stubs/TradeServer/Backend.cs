@@ -149,9 +149,8 @@ namespace TradeServer
                     Goods g = FindGoods(code);
                     Account a = FindAccount(account);
                     decimal price = Dec(f, "entrust_price");
-                    int buy = g == null || a == null || price <= 0 ? 0 : (int)Math.Floor(Enable(a) / (price * g.SharesPerHand));
-                    Holding h = FindHolding(account, code);
-                    return Ok(Table("enable_buy_h:i", "enable_sell_h:i"), new[] { 0 }, x => new object[] { buy, h == null ? 0 : h.Amount - h.Frozen });
+                    int buy = g == null || a == null ? 0 : MaxBuy(a, price, g.SharesPerHand);
+                    return Ok(Table("enable_buy_h:i", "enable_sell_h:i"), new[] { 0 }, x => new object[] { buy, MaxSell(FindHolding(account, code)) });
                 }
                 case QueryBalance:
                 {
@@ -212,7 +211,6 @@ namespace TradeServer
             }
             int sph = g.SharesPerHand;
             Holding h = FindHolding(account, code);
-            int canSell = h == null ? 0 : h.Amount - h.Frozen;
             var order = new Order { Time = DateTime.Now, Account = account, Code = code, Bs = bs, HangType = hangType, Prop = prop, Price = price, Amount = amount };
             if (hangType == "1")
             {
@@ -224,7 +222,7 @@ namespace TradeServer
                 {
                     return Fail("委托数量低于最小挂牌数量" + g.MinLimitAmount + "手");
                 }
-                if (bs == "1" ? amount > Math.Floor(Enable(a) / (price * sph)) : amount > canSell)
+                if (amount > (bs == "1" ? MaxBuy(a, price, sph) : MaxSell(h)))
                 {
                     return Fail(bs == "1" ? "可用资金不足" : "可用持仓不足");
                 }
@@ -275,7 +273,7 @@ namespace TradeServer
                     return Fail("没有可摘的挂牌委托");
                 }
             }
-            if (bs == "1" ? price * amount * sph > Enable(a) : amount > canSell)
+            if (amount > (bs == "1" ? MaxBuy(a, price, sph) : MaxSell(h)))
             {
                 return Fail(bs == "1" ? "可用资金不足" : "可用持仓不足");
             }
@@ -390,6 +388,18 @@ namespace TradeServer
         private static Holding FindHolding(string account, string code)
         {
             return holdings.FirstOrDefault(h => h.TradeAccount == account && h.GoodsCode == code);
+        }
+
+        /// <summary>可用资金按价格能买的手数。</summary>
+        private static int MaxBuy(Account a, decimal price, int sharesPerHand)
+        {
+            return price <= 0 ? 0 : (int)Math.Floor(Enable(a) / (price * sharesPerHand));
+        }
+
+        /// <summary>可卖持仓（手）。</summary>
+        private static int MaxSell(Holding h)
+        {
+            return h == null ? 0 : h.Amount - h.Frozen;
         }
 
         private static decimal Enable(Account a)
