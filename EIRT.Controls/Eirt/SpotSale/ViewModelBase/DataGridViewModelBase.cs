@@ -5,7 +5,7 @@ namespace Eirt.SpotSale.ViewModelBase
     /// <summary>
     /// 分页表格视图模型基类
     /// </summary>
-    public class DataGridViewModelBase : HSUCF.WPF.Core.ViewModelBase
+    public abstract class DataGridViewModelBase : HSUCF.WPF.Core.ViewModelBase
     {
         /// <summary>
         /// 已取到最后一页
@@ -43,31 +43,22 @@ namespace Eirt.SpotSale.ViewModelBase
             }
         }
 
-        public virtual bool CanExport()
-        {
-            return false;
-        }
+        public abstract bool CanExport();
 
         /// <summary>
         /// 取下一页
         /// </summary>
-        public virtual void GetMore()
-        {
-        }
+        public abstract void GetMore();
 
         /// <summary>
         /// 刷新当前数据
         /// </summary>
-        public virtual void RefreshCurrent()
-        {
-        }
+        public abstract void RefreshCurrent();
 
         /// <summary>
         /// 查询
         /// </summary>
-        protected virtual void Query(object obj)
-        {
-        }
+        protected abstract void Query(object obj);
 
         /// <summary>
         /// 表格滚到底部：还有数据且未在取时取下一页
