@@ -4,18 +4,49 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace HSUCF.WPF.Controls
 {
     /// <summary>带标签的文本框（标签仅作属性保存）。</summary>
+    /// <summary>框前带标签（LabelContent，颜色 LabelFontBrush）的文本框，样式见 Themes/Generic.xaml。</summary>
     public class HsTextBox : TextBox
     {
-        public object LabelContent { get; set; }
-        public Brush LabelFontBrush { get; set; }
+        public static readonly DependencyProperty LabelContentProperty = DependencyProperty.Register("LabelContent", typeof(object), typeof(HsTextBox));
+        public static readonly DependencyProperty LabelFontBrushProperty = DependencyProperty.Register("LabelFontBrush", typeof(Brush), typeof(HsTextBox));
+
+        static HsTextBox()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(HsTextBox), new FrameworkPropertyMetadata(typeof(HsTextBox)));
+        }
+
+        public object LabelContent
+        {
+            get { return this.GetValue(LabelContentProperty); }
+            set { this.SetValue(LabelContentProperty, value); }
+        }
+
+        public Brush LabelFontBrush
+        {
+            get { return (Brush)this.GetValue(LabelFontBrushProperty); }
+            set { this.SetValue(LabelFontBrushProperty, value); }
+        }
     }
 
     public class HsComboBox : ComboBox
     {
-        public object LabelContent { get; set; }
+        public static readonly DependencyProperty LabelContentProperty = DependencyProperty.Register("LabelContent", typeof(object), typeof(HsComboBox));
+
+        static HsComboBox()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(HsComboBox), new FrameworkPropertyMetadata(typeof(HsComboBox)));
+        }
+
+        public object LabelContent
+        {
+            get { return this.GetValue(LabelContentProperty); }
+            set { this.SetValue(LabelContentProperty, value); }
+        }
     }
 
     /// <summary>数值输入框：Value 与 Text 互相同步。</summary>
@@ -25,9 +56,20 @@ namespace HSUCF.WPF.Controls
             "Value", typeof(decimal?), typeof(HsNumericUpDown),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
 
+        public static readonly DependencyProperty LabelContentProperty = DependencyProperty.Register("LabelContent", typeof(object), typeof(HsNumericUpDown));
+
         private bool syncing;
 
-        public object LabelContent { get; set; }
+        static HsNumericUpDown()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(HsNumericUpDown), new FrameworkPropertyMetadata(typeof(HsNumericUpDown)));
+        }
+
+        public object LabelContent
+        {
+            get { return this.GetValue(LabelContentProperty); }
+            set { this.SetValue(LabelContentProperty, value); }
+        }
 
         public decimal? Value
         {
