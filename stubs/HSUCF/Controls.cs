@@ -2,18 +2,18 @@
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 
 [assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
 
 namespace HSUCF.WPF.Controls
 {
-    /// <summary>带标签的文本框（标签仅作属性保存）。</summary>
     /// <summary>框前带标签（LabelContent，颜色 LabelFontBrush）的文本框，样式见 Themes/Generic.xaml。</summary>
     public class HsTextBox : TextBox
     {
         public static readonly DependencyProperty LabelContentProperty = DependencyProperty.Register("LabelContent", typeof(object), typeof(HsTextBox));
-        public static readonly DependencyProperty LabelFontBrushProperty = DependencyProperty.Register("LabelFontBrush", typeof(Brush), typeof(HsTextBox));
+        public static readonly DependencyProperty LabelFontBrushProperty = DependencyProperty.Register("LabelFontBrush", typeof(Brush), typeof(HsTextBox), new PropertyMetadata(Brushes.Black));
 
         static HsTextBox()
         {
@@ -49,7 +49,7 @@ namespace HSUCF.WPF.Controls
         }
     }
 
-    /// <summary>数值输入框：Value 与 Text 互相同步。</summary>
+    /// <summary>数值输入框：Value 变化即显示；输入的文字在回车或离开输入框时提交为 Value。</summary>
     public class HsNumericUpDown : TextBox
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
@@ -57,8 +57,6 @@ namespace HSUCF.WPF.Controls
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
 
         public static readonly DependencyProperty LabelContentProperty = DependencyProperty.Register("LabelContent", typeof(object), typeof(HsNumericUpDown));
-
-        private bool syncing;
 
         static HsNumericUpDown()
         {
@@ -77,28 +75,29 @@ namespace HSUCF.WPF.Controls
             set { this.SetValue(ValueProperty, value); }
         }
 
-        protected override void OnTextChanged(TextChangedEventArgs e)
+        protected override void OnKeyDown(KeyEventArgs e)
         {
-            base.OnTextChanged(e);
-            if (this.syncing)
+            if (e.Key == Key.Enter)
             {
-                return;
+                this.Commit();
             }
-            this.syncing = true;
+            base.OnKeyDown(e);
+        }
+
+        protected override void OnLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnLostKeyboardFocus(e);
+            this.Commit();
+        }
+
+        private void Commit()
+        {
             this.Value = decimal.TryParse(this.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal v) ? v : (decimal?)null;
-            this.syncing = false;
         }
 
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var box = (HsNumericUpDown)d;
-            if (box.syncing)
-            {
-                return;
-            }
-            box.syncing = true;
-            box.Text = ((decimal?)e.NewValue)?.ToString(CultureInfo.InvariantCulture) ?? "";
-            box.syncing = false;
+            ((HsNumericUpDown)d).Text = ((decimal?)e.NewValue)?.ToString(CultureInfo.InvariantCulture) ?? "";
         }
     }
 
@@ -108,7 +107,7 @@ namespace HSUCF.WPF.Controls
 
     public class HsButton : Button
     {
-        public Brush BackgroundMouseOverBrush { get; set; }
+        public Brush BackgroundMouseOverBrush { get; set; } = Brushes.SteelBlue;
     }
 
     public class HsListBox : ListBox
@@ -120,6 +119,7 @@ namespace HSUCF.WPF.Controls
         public HsDataGrid()
         {
             this.AutoGenerateColumns = false;
+            this.CanUserAddRows = false;
         }
     }
 
