@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using TradeServer;
 
 namespace Hundsun.Framework.H5Common
@@ -54,7 +55,10 @@ namespace Hundsun.Framework.H5Common
             };
         }
 
-        /// <summary>订阅：立即推送一次快照，之后该代码委托或成交变化时再推送。</summary>
+        /// <summary>
+        /// 订阅：先推送一次快照，之后该代码委托或成交变化时再推送。
+        /// 在界面线程上订阅时，首个快照如真实行情服务器一样在本次调用返回之后送达；没有界面线程（如测试）时立即送回。
+        /// </summary>
         public static void Subscribe(string code, Action<SpotData> onData)
         {
             lock (Sync)
@@ -64,6 +68,25 @@ namespace Hundsun.Framework.H5Common
                     Subscribers[code] = list = new List<Action<SpotData>>();
                 }
                 list.Add(onData);
+            }
+            SynchronizationContext ui = SynchronizationContext.Current;
+            if (ui != null && ui.GetType().Name == "DispatcherSynchronizationContext")
+            {
+                ui.Post(state => SendFirst(code, onData), null);
+                return;
+            }
+            SendFirst(code, onData);
+        }
+
+        private static void SendFirst(string code, Action<SpotData> onData)
+        {
+            lock (Sync)
+            {
+                // 送达前已取消订阅的不再推送
+                if (!Subscribers.TryGetValue(code, out var list) || !list.Contains(onData))
+                {
+                    return;
+                }
             }
             SpotData data = GetSnapshot(code);
             if (data != null)
