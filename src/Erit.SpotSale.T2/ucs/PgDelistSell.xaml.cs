@@ -99,6 +99,12 @@ namespace EntrustAll.View
                 this.numAmount.Focus();
                 return;
             }
+            if (viewModel.CurStock == null)
+            {
+                string sMsg = IniOperate.GetDisplaySetting("TipBase", "MustSelect1Record", enumBizType.Hang);
+                HsMessageBox.Show(Application.Current.MainWindow, sMsg, EirtConfig.MsgInfo, MessageBoxButton.OK);
+                return;
+            }
             //下单
             Window win = new WinHangTrade(viewModel.CurStock, "1",
                    false, 0, false, intAmount);
