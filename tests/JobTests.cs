@@ -133,6 +133,9 @@ namespace EntrustAll.Tests
 
             Listing("10010001", "600001", 4, 5.45m, "2");
             Assert.Equal((5.45m, 4L, 5.50m), (five.LstSell[4].Price, five.LstSell[4].EntrustAmount, five.LstSell[3].Price));
+            five.UpdataUI(null, 5); // another tab showed its own goods in the shared levels
+            vm.ShowQuote();
+            Assert.Equal((5.45m, 4L), (five.LstSell[4].Price, five.LstSell[4].EntrustAmount));
 
             Database.QuoteStock = MarketHelper.GetStock("600003");
             Listing("10010001", "600001", 1, 5.44m, "2");

@@ -61,6 +61,17 @@ namespace EIRT.Controls.ViewModel
         }
 
         /// <summary>
+        /// 页面重新显示：五档与其它页面共用，换回当前证券的行情（未选证券则不动）
+        /// </summary>
+        public void ShowQuote()
+        {
+            if (this.CurStock != null)
+            {
+                this.UpdateQuote(H5Quote.GetSnapshot(this.CurStock.ProdCode));
+            }
+        }
+
+        /// <summary>
         /// 行情推送（委托或成交有变化）：五档、价格与委托表
         /// </summary>
         private void UpdateQuote(SpotData data)
