@@ -429,6 +429,10 @@ namespace EntrustAll.ViewModel
         {
             this.isSubmitAll = true;
             this.selectCounter = this.lstPreBuy.Count;
+            foreach (HangPreBuyModel model in this.lstPreBuy)
+            {
+                model.IsCheck = true;
+            }
             SingleTradeCore.SendSingleEntrust(this);
         }
         internal void SubmitSelectPre()
