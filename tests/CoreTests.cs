@@ -119,6 +119,7 @@ namespace EntrustAll.Tests
             string dir = Directory.CreateTempSubdirectory().FullName, file = Path.Combine(dir, "a.csv"), result;
             var vm = Choose(new HangSellViewModel(), "10010001", "600001");
             vm.refreshTrans();
+            Choose(new HangBuyViewModel(), "10010002", "600001").refreshTrans(); // another page querying holdings must not change what this page exports
             Assert.True(vm.CanExport());
             Assert.Equal("持仓", vm.GetUseFor());
             Assert.True(vm.Export2Excel(file, out result), result);

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using COM.Interface;
 using COM.Interface.TradeSP;
 using COM.Model;
-using COM.T2;
 using COM.TradeCore;
 using COM.XmlOperate;
 using DB.Database;
@@ -374,8 +373,15 @@ namespace EIRT.Controls.ViewModel
         protected void OnDgIndexChange(int index)
         {
             string account = this.SelectAccount == null ? string.Empty : this.SelectAccount.TradeAccount;
-            QueryDgViewModel dg = index == 1 ? this.VmOrder : index == 3 ? this.VmDeal : this.EntrustDg;
-            dg.Query(dgFuncNos[index], account);
+            this.GetDg(index).Query(dgFuncNos[index], account);
+        }
+
+        /// <summary>
+        /// 第 index 个表格的数据（持仓与资金共用 EntrustDg）
+        /// </summary>
+        private QueryDgViewModel GetDg(int index)
+        {
+            return index == 1 ? this.VmOrder : index == 3 ? this.VmDeal : this.EntrustDg;
         }
 
         /// <summary>
@@ -532,11 +538,11 @@ namespace EIRT.Controls.ViewModel
 
         #region 导出
         /// <summary>
-        /// 显示的表格最近一次查询有数据
+        /// 显示的表格有数据
         /// </summary>
         public virtual bool CanExport()
         {
-            DataTable table = T2Helper.GetCMDDateTable(dgFuncNos[this.DgIndex]);
+            DataTable table = this.GetDg(this.DgIndex).Data;
             return table != null && table.Rows.Count > 0;
         }
 
@@ -547,7 +553,7 @@ namespace EIRT.Controls.ViewModel
 
         public virtual bool Export2Excel(string file, out string result)
         {
-            DataTable table = T2Helper.GetCMDDateTable(dgFuncNos[this.DgIndex]);
+            DataTable table = this.GetDg(this.DgIndex).Data;
             return ExcelHelper.GetExprotLst(dgFuncNos[this.DgIndex], dgNames[this.DgIndex], table.DefaultView, file, out result);
         }
         #endregion
