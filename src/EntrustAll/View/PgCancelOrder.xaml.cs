@@ -32,6 +32,12 @@ namespace EntrustAll.View
             vm.MouseDoubleClick(this.dgCancel.SelectedItem);
         }
 
+        //取更多（首页不出滚动条时也能取下一页）
+        private void btnMore_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+            vm.ScrollToEnd();
+        }
+
         //表格滚动到底部时取更多
         private void dgCancel_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
