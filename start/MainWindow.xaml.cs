@@ -25,6 +25,7 @@ namespace EntrustAll.Start
             this.AddPage("挂牌买入", new PgEntrustBuy());
             this.AddPage("挂牌卖出", new PgEntrustSell());
             this.AddPage("摘单买入", new PgPickBuy("1"));
+            this.AddPage("摘单卖出（简版）", new PgPickBuy("2"));
             this.AddPage("摘单卖出", new PgPickSell());
             this.AddPage("摘牌买入", new PgDelistBuy());
             this.AddPage("摘牌卖出", new PgDelistSell());
@@ -51,6 +52,7 @@ namespace EntrustAll.Start
             this.curPage = (this.tabPages.SelectedItem as TabItem)?.Tag as Page;
             (this.curPage?.DataContext as HangEntrustViewModel)?.LoadPage();
             (this.curPage as IUpdataUC)?.Update();
+            (this.curPage?.DataContext as DelistEntrustViewModel)?.ShowQuote();
         }
 
         //行情界面选择商品，联动的页面跟随
