@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using COM.Model;
 using COM.Model.TradeModel;
 using COM.XmlOperate;
+using EIRT.Controls.BizHelper;
 using Eirt.Trade.HangCtrl;
 using EntrustAll.ViewModel;
 using Xunit;
@@ -132,6 +135,50 @@ namespace EntrustAll.Tests
 
             Assert.False(ExcelHelper.GetExprotLst(990000, "dgvHangPreEntrust", pre, Path.Combine(dir, "missing", "b.csv"), out result));
             Assert.NotEmpty(result);
+        }
+
+        [Fact]
+        public void Quote_queued_for_previous_code_is_dropped()
+        {
+            var ui = new QueueContext();
+            var got = new List<(string, bool)>();
+            HQForTradeHelper.OnRecivedHq onHq = (s, first) => got.Add((s?.code, first));
+            SynchronizationContext old = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(ui);
+            HQForTradeHelper.Instance.ReciveCurStock += onHq;
+            try
+            {
+                HQForTradeHelper.Instance.Subscribe("600001");
+                var worker = new Thread(() => Listing("10010002", "600001", 5, 5.50m, "2")); // its quote waits for the UI thread
+                worker.Start();
+                worker.Join();
+                HQForTradeHelper.Instance.Subscribe("600003");
+                ui.Run();
+                Assert.Equal(new[] { ("600001", true), ("600003", true) }, got);
+                Assert.Equal(2.45m, HQForTradeHelper.Instance.GetLastPx());
+            }
+            finally
+            {
+                HQForTradeHelper.Instance.ReciveCurStock -= onHq;
+                HQForTradeHelper.Instance.Subscribe(null);
+                SynchronizationContext.SetSynchronizationContext(old);
+            }
+        }
+
+        private class QueueContext : SynchronizationContext
+        {
+            private readonly Queue<(SendOrPostCallback, object)> posted = new Queue<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state) => posted.Enqueue((d, state));
+
+            public void Run()
+            {
+                while (posted.Count > 0)
+                {
+                    var (d, state) = posted.Dequeue();
+                    d(state);
+                }
+            }
         }
 
         [Fact]

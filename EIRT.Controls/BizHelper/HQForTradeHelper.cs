@@ -92,6 +92,12 @@ namespace EIRT.Controls.BizHelper
                 return;
             }
 
+            // 换代码前排队的旧代码行情不再送出
+            if (data.code != this.code)
+            {
+                return;
+            }
+
             bool first = this.isFirst;
             this.isFirst = false;
             this.last = data;
