@@ -85,6 +85,8 @@ namespace EntrustAll.Tests
             Assert.True(vm.SendEntrust(out r), r);
             Assert.Equal((60, 20), (Held("10010001", "600001"), Held("10010002", "600001")));
             Assert.Empty(HangList("600001", "2"));
+            vm.SelectAccount = vm.LstAccount.Find(a => a.TradeAccount == "10010003");
+            Assert.Equal("10010003", vm.SelectAccount.TradeAccount);
         }
 
         [Fact]

@@ -71,6 +71,7 @@ namespace EntrustAll.ViewModel
             this.Visloading = Visibility.Visible;
             if (!T2Func.QueryCancelByCode(new OnReceivedDataTableDelegate(CallbackMore), ProdCode, "10", this.index))
             {
+                this.index -= T2Data.OnceQueryAmount;
                 this.isLast = false;
                 this.isMoreGetting = false;
                 this.Visloading = Visibility.Collapsed;
@@ -112,6 +113,11 @@ namespace EntrustAll.ViewModel
                     this.Visloading = Visibility.Collapsed;
                     this.isMoreGetting = false;
                 }));
+            }
+            else
+            {
+                this.Visloading = Visibility.Collapsed;
+                this.isMoreGetting = false;
             }
         }
 
@@ -304,6 +310,7 @@ namespace EntrustAll.ViewModel
 
             if (submitModel == null)
             {
+                HSUCF.WPF.Controls.HsMessageBox.Show(Application.Current.MainWindow, EirtConfig.NotSelect, EirtConfig.MsgInfo, MessageBoxButton.OK);
                 return;
             }
             #endregion
@@ -366,7 +373,7 @@ namespace EntrustAll.ViewModel
             this.isAllSuccess = true;
             Task.Factory.StartNew(() =>
             {
-                foreach (CancelModel model in this.LstApply)
+                foreach (CancelModel model in new List<CancelModel>(this.LstApply))
                 {
                     if (model.IsCheck)
                     {
@@ -437,12 +444,7 @@ namespace EntrustAll.ViewModel
 
                 areWork.WaitOne();
 
-                if (isContinue)
-                {
-                    CancelOneOrder(model);
-                }
-
-                return false;
+                return isContinue;
             }
 
             return true;
@@ -481,7 +483,7 @@ namespace EntrustAll.ViewModel
             this.isAllSuccess = true;
             Task.Factory.StartNew(() =>
             {
-                foreach (CancelModel model in this.LstApply)
+                foreach (CancelModel model in new List<CancelModel>(this.LstApply))
                 {
                     if (model.EntrustWay == way)
                     {
@@ -517,7 +519,7 @@ namespace EntrustAll.ViewModel
             this.isAllSuccess = true;
             Task.Factory.StartNew(() =>
             {
-                foreach (CancelModel model in this.LstApply)
+                foreach (CancelModel model in new List<CancelModel>(this.LstApply))
                 {
                     if (!CancelOneOrder(model))
                     {

@@ -108,7 +108,7 @@ namespace EntrustAll.ViewModel
 			base.LstAccount = GlobalData.LstTradeAccout;
 			if (base.LstAccount.Count > 0)
 			{
-				base.SelectAccount = base.LstAccount[0];
+				base.SelectAccount = base.LstAccount.Contains(base.SelectAccount) ? base.SelectAccount : base.LstAccount[0];
 			}
 			else
 			{
@@ -298,7 +298,7 @@ namespace EntrustAll.ViewModel
 			if (!flag)
 			{
 				base.LstAccount = GlobalData.GetMarketTradeAccount(marketID);
-				TradeAccountModel tmp = (base.LstAccount.Count > 0) ? base.LstAccount[0] : null;
+				TradeAccountModel tmp = base.LstAccount.Contains(base.SelectAccount) ? base.SelectAccount : ((base.LstAccount.Count > 0) ? base.LstAccount[0] : null);
 				Application.Current.Dispatcher.BeginInvoke(new Action(delegate()
 				{
 					base.SelectAccount = tmp;
@@ -481,6 +481,7 @@ namespace EntrustAll.ViewModel
 				catch (Exception ex)
 				{
 					UcfContext.LogInfo("PickViewModael-SubmitTrade:" + ex.Message, null);
+					HsMessageBox.Show(Application.Current.MainWindow, "摘单失败：" + ex.Message, EirtConfig.MsgInfo, MessageBoxButton.OK);
 				}
 			}
 		}
@@ -734,7 +735,11 @@ namespace EntrustAll.ViewModel
 						Price = stock.bidInfos[0].Price;
 					}
 				}
-				GetMaxEntrust(base.StockCode, base.SelectAccount.TradeAccount, Price);
+				bool flag4 = base.SelectAccount != null;
+				if (flag4)
+				{
+					GetMaxEntrust(base.StockCode, base.SelectAccount.TradeAccount, Price);
+				}
 				GetDelistData();
 			}
 			else
@@ -796,13 +801,13 @@ namespace EntrustAll.ViewModel
 			}
 			else
 			{
+				curStock = ((Database.QuoteStock == null) ? MarketHelper.GetStock(code) : ((Database.QuoteStock.ProdCode == code) ? Database.QuoteStock : MarketHelper.GetStock(code)));
 				bool flag2 = base.SelectAccount != null;
 				if (flag2)
 				{
 					GetDelistData();
 				}
 				GetGoodInfo(code);
-				curStock = ((Database.QuoteStock == null) ? MarketHelper.GetStock(code) : ((Database.QuoteStock.ProdCode == code) ? Database.QuoteStock : MarketHelper.GetStock(code)));
 				SubHQ(true);
 			}
 		}
@@ -880,7 +885,7 @@ namespace EntrustAll.ViewModel
 				base.DownPrice = 0m;
 				minAmount = 0;
 				base.StockName = string.Empty;
-				base.StockName = Database.QuoteStock.ProdName;
+				base.StockName = Database.QuoteStock?.ProdName ?? string.Empty;
 			}
 			else
 			{

@@ -38,6 +38,11 @@ namespace EntrustAll.ViewModel
                     var entrustProp = model.IsNoName ? "2" : "1";
                     int orderNo;
                     bool isOK = T2Func.SubmitHangEntrust(model.TradeAccount, model.StockCode, model.OrderAmount, model.OrderPrice, "2", "1", entrustProp, string.Empty, string.Empty, out msg, out orderNo);
+                    if (!isOK)
+                    {
+                        //未成功的放回列表，可再次提交
+                        Application.Current.Dispatcher.Invoke(new Action(() => Add2LstInternal(model)));
+                    }
                     if (HangSettings.DisplayResult)
                     {
                         string result;
