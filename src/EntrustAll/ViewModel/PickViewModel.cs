@@ -114,8 +114,7 @@ namespace EntrustAll.ViewModel
 			{
 				base.SelectAccount = null;
 			}
-			bool flag = !Eirt.Trade.HangT2.T2Func.QueryHangList(curStock?.ProdCode, Price, tarBS, 0, startTime, endTime, CallbackHangTrade);
-			if (flag)
+			if (!Eirt.Trade.HangT2.T2Func.QueryHangList(curStock?.ProdCode, Price, tarBS, 0, startTime, endTime, CallbackHangTrade))
 			{
 				LstHang = null;
 				MaxDelistAmount = 0L;
@@ -126,8 +125,7 @@ namespace EntrustAll.ViewModel
 
 		private void CallbackHangTrade(IT2ESBMessage esbmsg, System.Data.DataTable dataTable)
 		{
-			bool flag = dataTable == null || dataTable.Rows.Count <= 0;
-			if (flag)
+			if (dataTable == null || dataTable.Rows.Count <= 0)
 			{
 				LstHang = null;
 				MaxDelistAmount = 0L;
@@ -143,8 +141,7 @@ namespace EntrustAll.ViewModel
 				{
 					foreach (HangTradeModel preCheck in lst)
 					{
-						bool isCheck = preCheck.IsCheck;
-						if (isCheck)
+						if (preCheck.IsCheck)
 						{
 							preChecks.Add(preCheck.TargetOrderNo);
 						}
@@ -152,23 +149,20 @@ namespace EntrustAll.ViewModel
 				}
 				ObservableCollection<HangTradeModel> holdLst = DealDt(dataTable, true);
 				int preSum = 0;
-				bool flag2 = preChecks.Count > 0;
-				if (flag2)
+				if (preChecks.Count > 0)
 				{
 					HangTradeModel model = null;
 					foreach (string no in preChecks)
 					{
 						model = holdLst.FirstOrDefault((HangTradeModel a) => a.TargetOrderNo == no);
-						bool flag3 = model != null;
-						if (flag3)
+						if (model != null)
 						{
 							model.IsCheck = true;
 							preSum += model.HangAmount;
 						}
 					}
 				}
-				bool flag4 = preChecks.Count == 1;
-				if (flag4)
+				if (preChecks.Count == 1)
 				{
 					base.Amount = Math.Min(preAmount, preSum);
 				}
@@ -183,12 +177,10 @@ namespace EntrustAll.ViewModel
 
 		private ObservableCollection<HangTradeModel> DealDt(System.Data.DataTable dt, bool initSum = true)
 		{
-			string marketID = "";
-			marketID = dt.GetColStringValue(dt.Rows[0], "market_id");
+			string marketID = dt.GetColStringValue(dt.Rows[0], "market_id");
 			ChangeMarketID(marketID);
 			ObservableCollection<HangTradeModel> holdLst = new ObservableCollection<HangTradeModel>();
-			bool flag = dic == null;
-			if (flag)
+			if (dic == null)
 			{
 				dic = FormatterHelper.GetT2OutParaDic(Eirt.Trade.HangT2.T2FuncCons.QueryHangList, "dgvHangTradeList", new List<string>
 				{
@@ -206,8 +198,7 @@ namespace EntrustAll.ViewModel
 			int delistAmount = 0;
 			int hangAmount = 0;
 			int perHand = 1;
-			bool flag2 = curStock.SharesPerHand > 1;
-			if (flag2)
+			if (curStock.SharesPerHand > 1)
 			{
 				perHand = curStock.SharesPerHand;
 			}
@@ -220,21 +211,18 @@ namespace EntrustAll.ViewModel
 				model.StockCode = dt.GetColStringValue(row, dic["StockCode"]);
 				model.StockName = dt.GetColStringValue(row, dic["StockName"]);
 				model.TargetName = dt.GetColStringValue(row, dic["TargetName"]);
-				bool isHideSecdName = GlobalData.IsHideSecdName;
-				if (isHideSecdName)
+				if (GlobalData.IsHideSecdName)
 				{
 					string other = model.TargetName.Substring(2);
 					model.TargetName = model.TargetName.Substring(0, 1) + "*" + other;
 				}
 				model.HangAmount = dt.GetColIntValue(row, dic["HangAmount"], 0, false);
-				bool flag3 = dt.Columns.Contains("business_amount");
-				if (flag3)
+				if (dt.Columns.Contains("business_amount"))
 				{
 					hangAmount = Convert.ToInt32(row["business_amount"]);
 				}
 				model.HangAmount = (model.HangAmount - hangAmount) / perHand;
-				bool flag4 = model.HangAmount < 0;
-				if (flag4)
+				if (model.HangAmount < 0)
 				{
 					model.HangAmount = 0;
 				}
@@ -244,12 +232,10 @@ namespace EntrustAll.ViewModel
 				model.TradeAccount = dt.GetColStringValue(row, "trade_account");
 				model.MarketID = dt.GetColStringValue(row, "market_id");
 				model.TargetOrderNo = dt.GetColStringValue(row, "entrust_no");
-				bool flag5 = delistAmount > 0;
-				if (flag5)
+				if (delistAmount > 0)
 				{
-					int num = delistAmount - model.HangAmount;
-					bool flag6 = num > 0;
-					if (flag6)
+					int leftAmount = delistAmount - model.HangAmount;
+					if (leftAmount > 0)
 					{
 						model.DelistAmount = model.HangAmount;
 					}
@@ -257,11 +243,11 @@ namespace EntrustAll.ViewModel
 					{
 						model.DelistAmount = delistAmount;
 					}
-					delistAmount = num;
+					delistAmount = leftAmount;
 				}
 				holdLst.Add(model);
 			}
-			MaxDelistAmount = (long)sumAmount;
+			MaxDelistAmount = sumAmount;
 			GetMaxEntrust(base.StockCode, base.SelectAccount.TradeAccount, Price);
 			return holdLst;
 		}
@@ -272,15 +258,13 @@ namespace EntrustAll.ViewModel
 			int sumAmount = 0;
 			foreach (HangTradeModel model in LstHang)
 			{
-				bool isCheck = model.IsCheck;
-				if (isCheck)
+				if (model.IsCheck)
 				{
 					sumAmount += model.HangAmount;
 					count++;
 				}
 			}
-			bool flag = count > 1;
-			if (flag)
+			if (count > 1)
 			{
 				CanModAmount = false;
 				base.Amount = sumAmount;
@@ -294,140 +278,120 @@ namespace EntrustAll.ViewModel
 
 		private void ChangeMarketID(string marketID)
 		{
-			bool flag = string.IsNullOrEmpty(marketID);
-			if (!flag)
+			if (!string.IsNullOrEmpty(marketID))
 			{
 				base.LstAccount = GlobalData.GetMarketTradeAccount(marketID);
 				TradeAccountModel tmp = base.LstAccount.Contains(base.SelectAccount) ? base.SelectAccount : ((base.LstAccount.Count > 0) ? base.LstAccount[0] : null);
-				Application.Current.Dispatcher.BeginInvoke(new Action(delegate()
+				Application.Current.Dispatcher.BeginInvoke(new Action(() =>
 				{
 					base.SelectAccount = tmp;
-				}), new object[0]);
+				}));
 			}
 		}
 
 		public override bool CheckAmount(ref string result)
 		{
-			bool flag = HangSettings.IsCheckMaxAmount && base.Amount > base.MaxAmount;
-			bool result2;
-			if (flag)
+			if (HangSettings.IsCheckMaxAmount && base.Amount > base.MaxAmount)
 			{
 				result = string.Format(IniOperate.GetContentStr(CNResource.LstTipBase, "AmountGTMax"), base.MaxAmount);
-				result2 = false;
+				return false;
 			}
 			else
 			{
-				bool flag2 = base.Amount <= 0;
-				if (flag2)
+				if (base.Amount <= 0)
 				{
 					result = IniOperate.GetContentStr(CNResource.LstTipBase, "AmountLT0");
-					result2 = false;
+					return false;
 				}
 				else
 				{
-					bool flag3 = base.Amount < minAmount;
-					if (flag3)
+					if (base.Amount < minAmount)
 					{
 						result = string.Format(IniOperate.GetContentStr(CNResource.LstTipBase, "AmountLTMin"), base.Amount, minAmount);
-						result2 = false;
+						return false;
 					}
 					else
 					{
-						result2 = true;
+						return true;
 					}
 				}
 			}
-			return result2;
 		}
 
 		public override bool CheckPrice(ref string result)
 		{
-			bool flag = Price <= 0m;
-			bool result2;
-			if (flag)
+			if (Price <= 0m)
 			{
 				result = IniOperate.GetContentStr(CNResource.LstTipBase, "PriceLT0");
-				result2 = false;
+				return false;
 			}
 			else
 			{
-				bool isCheckPrice = HangSettings.IsCheckPrice;
-				if (isCheckPrice)
+				if (HangSettings.IsCheckPrice)
 				{
-					bool flag2 = Price > base.UpPrice || Price < base.DownPrice;
-					if (flag2)
+					if (Price > base.UpPrice || Price < base.DownPrice)
 					{
 						result = string.Format(IniOperate.GetContentStr(CNResource.LstTipBase, "UpDownPriceNotRight"), base.DownPrice, base.UpPrice);
 						return false;
 					}
-					bool isTradeGetOnePrice = GlobalData.IsTradeGetOnePrice;
-					if (isTradeGetOnePrice)
+					if (GlobalData.IsTradeGetOnePrice)
 					{
 						decimal sell1Price = FivePostionViewModel.GetInstance().GetSellOnePrice();
-						bool flag3 = Price > sell1Price;
-						if (flag3)
+						if (Price > sell1Price)
 						{
 							result = string.Format(IniOperate.GetContentStr(CNResource.LstTipBase, "PriceGTSell1"), sell1Price);
 							return false;
 						}
 					}
 				}
-				result2 = true;
+				return true;
 			}
-			return result2;
 		}
 
 		public override bool SendEntrust(out string result)
 		{
-			string isShh = (IsNoName ? "2" : "1");
+			string entrustProp = IsNoName ? "2" : "1";
 			int entrustNo;
-			this.isOK = Eirt.Trade.HangT2.T2Func.SubmitHangEntrust(base.SelectAccount.TradeAccount, base.StockCode, base.Amount, Price, "1", "2", isShh, string.Empty, string.Empty, out result, out entrustNo);
+			this.isOK = Eirt.Trade.HangT2.T2Func.SubmitHangEntrust(base.SelectAccount.TradeAccount, base.StockCode, base.Amount, Price, "1", "2", entrustProp, string.Empty, string.Empty, out result, out entrustNo);
 			return this.isOK;
 		}
 
 		protected override void SubmitTrade(object obj)
 		{
-			string isShh = (IsNoName ? "2" : "1");
+			string entrustProp = IsNoName ? "2" : "1";
 			int entrustno = 0;
 			string result = "";
 			int selectCount = 0;
-			bool flag = LstHang == null;
-			if (!flag)
+			if (LstHang != null)
 			{
 				try
 				{
 					foreach (HangTradeModel model in LstHang)
 					{
-						bool isCheck = model.IsCheck;
-						if (isCheck)
+						if (model.IsCheck)
 						{
 							selectCount++;
 						}
 					}
-					bool flag2 = selectCount == 0;
-					if (flag2)
+					if (selectCount == 0)
 					{
 						HsMessageBox.Show(Application.Current.MainWindow, "未选择挂单数据。", EirtConfig.MsgInfo, MessageBoxButton.OK);
 					}
 					else
 					{
-						bool flag3 = base.MaxAmount == 0;
-						if (flag3)
+						if (base.MaxAmount == 0)
 						{
 							HsMessageBox.Show(Application.Current.MainWindow, "最大可摘单量必须 >0才能摘单。", EirtConfig.MsgInfo, MessageBoxButton.OK);
 						}
 						else
 						{
-							bool flag4 = selectCount == 1;
-							if (flag4)
+							if (selectCount == 1)
 							{
 								foreach (HangTradeModel model2 in LstHang)
 								{
-									bool isCheck2 = model2.IsCheck;
-									if (isCheck2)
+									if (model2.IsCheck)
 									{
-										bool flag5 = base.Amount > base.MaxAmount;
-										if (flag5)
+										if (base.Amount > base.MaxAmount)
 										{
 											HsMessageBox.Show(Application.Current.MainWindow, "摘单数量必须 <= 最大可摘单量", EirtConfig.MsgInfo, MessageBoxButton.OK);
 											return;
@@ -439,17 +403,14 @@ namespace EntrustAll.ViewModel
 							string msgError = "";
 							int errorCount = 0;
 							string confirmMsg = string.Format(GetMsg(), selectCount);
-							bool flag6 = MessageBoxResult.Yes == HsMessageBox.Show(Application.Current.MainWindow, confirmMsg, EirtConfig.MsgInfo, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, new MessageBoxResult?(MessageBoxResult.Yes));
-							if (flag6)
+							if (MessageBoxResult.Yes == HsMessageBox.Show(Application.Current.MainWindow, confirmMsg, EirtConfig.MsgInfo, MessageBoxButton.YesNo, MessageBoxImage.Asterisk, MessageBoxResult.Yes))
 							{
 								foreach (HangTradeModel model3 in LstHang)
 								{
-									bool isCheck3 = model3.IsCheck;
-									if (isCheck3)
+									if (model3.IsCheck)
 									{
 										int thisAmount = 0;
-										bool flag7 = selectCount == 1;
-										if (flag7)
+										if (selectCount == 1)
 										{
 											thisAmount = base.Amount;
 										}
@@ -457,16 +418,14 @@ namespace EntrustAll.ViewModel
 										{
 											thisAmount = model3.HangAmount;
 										}
-										bool flag8 = !Eirt.Trade.HangT2.T2Func.SubmitHangEntrust(base.SelectAccount.TradeAccount, base.StockCode, thisAmount, Price, EntrustBS, "2", isShh, model3.EntrustNO, model3.TradeAccount, out result, out entrustno);
-										if (flag8)
+										if (!Eirt.Trade.HangT2.T2Func.SubmitHangEntrust(base.SelectAccount.TradeAccount, base.StockCode, thisAmount, Price, EntrustBS, "2", entrustProp, model3.EntrustNO, model3.TradeAccount, out result, out entrustno))
 										{
 											errorCount++;
 											msgError = msgError + "单号【" + model3.EntrustNO + "】摘单失败：" + result + "\r\n";
 										}
 									}
 								}
-								bool flag9 = errorCount > 0;
-								if (flag9)
+								if (errorCount > 0)
 								{
 									HsMessageBox.Show(Application.Current.MainWindow, msgError, EirtConfig.MsgInfo, MessageBoxButton.OK);
 								}
@@ -490,8 +449,7 @@ namespace EntrustAll.ViewModel
 		{
 			get
 			{
-				bool flag = selectCmd == null;
-				if (flag)
+				if (selectCmd == null)
 				{
 					selectCmd = new UserCommand(SelectCancel);
 				}
@@ -503,8 +461,7 @@ namespace EntrustAll.ViewModel
 		{
 			get
 			{
-				bool flag = cmdMultiHangTrade == null;
-				if (flag)
+				if (cmdMultiHangTrade == null)
 				{
 					cmdMultiHangTrade = new UserCommand(MultiHangTrade);
 				}
@@ -516,8 +473,7 @@ namespace EntrustAll.ViewModel
 		{
 			get
 			{
-				bool flag = cmdMultiTrade == null;
-				if (flag)
+				if (cmdMultiTrade == null)
 				{
 					cmdMultiTrade = new UserCommand(MultiTrade);
 				}
@@ -527,8 +483,7 @@ namespace EntrustAll.ViewModel
 
 		private void MultiHangTrade(object obj)
 		{
-			bool isLock = LoadingHelper.IsLock;
-			if (isLock)
+			if (LoadingHelper.IsLock)
 			{
 				HsMessageBox.Show(Application.Current.MainWindow, "锁屏状态不能执行摘单", EirtConfig.MsgInfo, MessageBoxButton.OK);
 			}
@@ -536,11 +491,9 @@ namespace EntrustAll.ViewModel
 
 		private void SelectCancel(object obj)
 		{
-			bool flag = obj == null;
-			if (!flag)
+			if (obj != null)
 			{
-				bool flag2 = lstHang == null || lstHang.Count < 1;
-				if (!flag2)
+				if (lstHang != null && lstHang.Count >= 1)
 				{
 					switch (Convert.ToInt32(obj))
 					{
@@ -584,14 +537,11 @@ namespace EntrustAll.ViewModel
 
 		protected void MsgHandle(Stock value, EventArgs args)
 		{
-			bool flag = !HangSettings.IsLinkHq;
-			if (!flag)
+			if (HangSettings.IsLinkHq)
 			{
-				bool lockCode = LockCode;
-				if (!lockCode)
+				if (!LockCode)
 				{
-					bool flag2 = value == null;
-					if (flag2)
+					if (value == null)
 					{
 						base.StockCode = string.Empty;
 					}
@@ -599,18 +549,15 @@ namespace EntrustAll.ViewModel
 					{
 						base.StockCode = value.ProdCode;
 					}
-					bool flag3 = value != null;
-					if (flag3)
+					if (value != null)
 					{
-						bool flag4 = EntrustBS == "1";
-						if (flag4)
+						if (EntrustBS == "1")
 						{
 							Price = value.SellPic;
 						}
 						else
 						{
-							bool flag5 = EntrustBS == "2";
-							if (flag5)
+							if (EntrustBS == "2")
 							{
 								Price = value.BuyPic;
 							}
@@ -623,15 +570,13 @@ namespace EntrustAll.ViewModel
 		public override string GetMsg()
 		{
 			string op = "";
-			bool flag = EntrustBS == "1";
-			if (flag)
+			if (EntrustBS == "1")
 			{
 				op = "买入";
 			}
 			else
 			{
-				bool flag2 = EntrustBS == "2";
-				if (flag2)
+				if (EntrustBS == "2")
 				{
 					op = "卖出";
 				}
@@ -648,58 +593,48 @@ namespace EntrustAll.ViewModel
 				IniOperate.GetContentStr(lstTip, "你勾选了{0}条记录，确认要摘单吗？")
 			});
 			string info = "确认要" + op + "摘牌吗？";
-			return string.Format(strInfo + info, new object[]
-			{
+			return string.Format(strInfo + info,
 				base.StockCode,
 				base.StockName,
 				base.SelectAccount.TradeAccount,
 				Price,
-				base.Amount
-			});
+				base.Amount);
 		}
 
 		public override void LoadPage()
 		{
-			bool flag = !IsLatest;
-			if (flag)
+			if (!IsLatest)
 			{
 				OnMarketIdChange(MaketId);
 				IsLatest = true;
 			}
-			HQForTradeHelper hqHelper = HQForTradeHelper.Instance;
-			hqHelper.ReciveCurStock += new HQForTradeHelper.OnRecivedHq(UpdatePirce);
+			HQForTradeHelper.Instance.ReciveCurStock += new HQForTradeHelper.OnRecivedHq(UpdatePirce);
 			OnDgIndexChange(DgIndex);
 			MsgHandle(Database.QuoteStock, null);
 			SubHQ(true);
 			FivePostionViewModel.GetInstance().UpdataUI(null, 5);
-			bool flag2 = string.IsNullOrEmpty(base.StockCode);
-			if (flag2)
+			if (string.IsNullOrEmpty(base.StockCode))
 			{
 				FivePostionViewModel.GetInstance().InitFivePostion(false);
 			}
-			bool flag3 = EntrustBS == "1";
-			if (flag3)
+			if (EntrustBS == "1")
 			{
-				bool flag4 = Database.QuoteStock != null;
-				if (flag4)
+				if (Database.QuoteStock != null)
 				{
 					Price = Database.QuoteStock.SellPic;
 				}
 			}
 			else
 			{
-				bool flag5 = EntrustBS == "2";
-				if (flag5)
+				if (EntrustBS == "2")
 				{
-					bool flag6 = Database.QuoteStock != null;
-					if (flag6)
+					if (Database.QuoteStock != null)
 					{
 						Price = Database.QuoteStock.BuyPic;
 					}
 				}
 			}
-			bool flag7 = base.SelectAccount != null;
-			if (flag7)
+			if (base.SelectAccount != null)
 			{
 				GetBalance(base.StockCode, base.SelectAccount.TradeAccount);
 				GetMaxEntrust(base.StockCode, base.SelectAccount.TradeAccount, Price);
@@ -710,33 +645,23 @@ namespace EntrustAll.ViewModel
 
 		protected void UpdatePirce(SpotData stock, bool isFirst)
 		{
-			UcfContext.LogInfo(string.Concat(new object[]
-			{
-				"五档分笔排查：UpdatePirce:time=",
-				stock?.dataTimeStamp,
-				",last=",
-				stock?.last
-			}), null);
-			bool flag = stock != null;
-			if (flag)
+			UcfContext.LogInfo("五档分笔排查：UpdatePirce:time=" + stock?.dataTimeStamp + ",last=" + stock?.last, null);
+			if (stock != null)
 			{
 				UpdataTimeAndFive(stock, isFirst);
 				latestPrice = ((stock.last == 0m) ? stock.preClose : stock.last);
-				bool flag2 = EntrustBS == "1";
-				if (flag2)
+				if (EntrustBS == "1")
 				{
 					Price = stock.offerInfos[0].Price;
 				}
 				else
 				{
-					bool flag3 = EntrustBS == "2";
-					if (flag3)
+					if (EntrustBS == "2")
 					{
 						Price = stock.bidInfos[0].Price;
 					}
 				}
-				bool flag4 = base.SelectAccount != null;
-				if (flag4)
+				if (base.SelectAccount != null)
 				{
 					GetMaxEntrust(base.StockCode, base.SelectAccount.TradeAccount, Price);
 				}
@@ -745,7 +670,7 @@ namespace EntrustAll.ViewModel
 			else
 			{
 				LstTime = null;
-				latestPrice = default(decimal);
+				latestPrice = 0m;
 				Price = 0m;
 				MaxDelistAmount = 0L;
 			}
@@ -754,16 +679,14 @@ namespace EntrustAll.ViewModel
 		public override void UnLoadPage()
 		{
 			Database.OnQuoteStockChangeEvent -= MsgHandle;
-			HQForTradeHelper hqHelper = HQForTradeHelper.Instance;
-			hqHelper.ReciveCurStock -= UpdatePirce;
+			HQForTradeHelper.Instance.ReciveCurStock -= UpdatePirce;
 		}
 
 		public override void RefreshCurrent()
 		{
 			SubHQ(false);
 			OnDgIndexChange(DgIndex);
-			bool flag = base.SelectAccount != null;
-			if (flag)
+			if (base.SelectAccount != null)
 			{
 				GetBalance(base.StockCode, base.SelectAccount.TradeAccount);
 			}
@@ -773,8 +696,7 @@ namespace EntrustAll.ViewModel
 
 		protected override void OnPriceChange(decimal value)
 		{
-			bool flag = !string.IsNullOrEmpty(base.StockCode) && base.SelectAccount != null;
-			if (flag)
+			if (!string.IsNullOrEmpty(base.StockCode) && base.SelectAccount != null)
 			{
 				GetMaxEntrust(base.StockCode, base.SelectAccount.TradeAccount, Price);
 				GetDelistData();
@@ -783,8 +705,7 @@ namespace EntrustAll.ViewModel
 
 		protected override void OnSelectAccountChange(TradeAccountModel model)
 		{
-			bool flag = model != null;
-			if (flag)
+			if (model != null)
 			{
 				GetMaxEntrust(base.StockCode, model.TradeAccount, Price);
 				GetDelistData();
@@ -794,16 +715,14 @@ namespace EntrustAll.ViewModel
 		protected override void OnStockCodeChange(string code)
 		{
 			base.Amount = 0;
-			bool flag = string.IsNullOrEmpty(code);
-			if (flag)
+			if (string.IsNullOrEmpty(code))
 			{
 				ResetUIWhenCodeEmpty();
 			}
 			else
 			{
 				curStock = ((Database.QuoteStock == null) ? MarketHelper.GetStock(code) : ((Database.QuoteStock.ProdCode == code) ? Database.QuoteStock : MarketHelper.GetStock(code)));
-				bool flag2 = base.SelectAccount != null;
-				if (flag2)
+				if (base.SelectAccount != null)
 				{
 					GetDelistData();
 				}
@@ -814,11 +733,9 @@ namespace EntrustAll.ViewModel
 
 		protected void GetMaxEntrust(string code, string account, decimal price = 0m)
 		{
-			bool flag = account == string.Empty || code == string.Empty;
-			if (!flag)
+			if (account != string.Empty && code != string.Empty)
 			{
-				bool flag2 = !Erit.SpotSale.T2.T2Func.GetMaxEntrust(account, code, price, CallbackMaxEmtrust, "");
-				if (flag2)
+				if (!Erit.SpotSale.T2.T2Func.GetMaxEntrust(account, code, price, CallbackMaxEmtrust, ""))
 				{
 					T2Helper.ChangeCMDDateTable(Erit.SpotSale.T2.T2FuncCons.GetMaxEntrust, null);
 					base.MaxAmount = 0;
@@ -830,25 +747,20 @@ namespace EntrustAll.ViewModel
 		{
 			int maxEntrust = 0;
 			T2Helper.ChangeCMDDateTable(Erit.SpotSale.T2.T2FuncCons.GetMaxEntrust, dataTable);
-			bool flag = dataTable != null && dataTable.Rows.Count > 0;
-			if (flag)
+			if (dataTable != null && dataTable.Rows.Count > 0)
 			{
-				bool flag2 = EntrustBS == "1";
-				if (flag2)
+				if (EntrustBS == "1")
 				{
-					bool flag3 = dataTable.Columns.Contains("enable_buy_h");
-					if (flag3)
+					if (dataTable.Columns.Contains("enable_buy_h"))
 					{
 						maxEntrust = Convert.ToInt32(dataTable.Rows[0]["enable_buy_h"]);
 					}
 				}
 				else
 				{
-					bool flag4 = EntrustBS == "2";
-					if (flag4)
+					if (EntrustBS == "2")
 					{
-						bool flag5 = dataTable.Columns.Contains("enable_sell_h");
-						if (flag5)
+						if (dataTable.Columns.Contains("enable_sell_h"))
 						{
 							maxEntrust = Convert.ToInt32(dataTable.Rows[0]["enable_sell_h"]);
 						}
@@ -861,8 +773,7 @@ namespace EntrustAll.ViewModel
 
 		private void GetGoodInfo(string code)
 		{
-			bool flag = !Erit.SpotSale.T2.T2Func.GetGoodsInfo(code, CallbackGoodInfo, "10");
-			if (flag)
+			if (!Erit.SpotSale.T2.T2Func.GetGoodsInfo(code, CallbackGoodInfo, "10"))
 			{
 				MaketId = string.Empty;
 				T2Helper.ChangeCMDDateTable(Erit.SpotSale.T2.T2FuncCons.QueryCanApply, null);
@@ -876,8 +787,7 @@ namespace EntrustAll.ViewModel
 		private void CallbackGoodInfo(IT2ESBMessage esbmsg, System.Data.DataTable dataTable)
 		{
 			T2Helper.ChangeCMDDateTable(Erit.SpotSale.T2.T2FuncCons.QueryCanApply, dataTable);
-			bool flag = dataTable == null || dataTable.Rows.Count < 1;
-			if (flag)
+			if (dataTable == null || dataTable.Rows.Count < 1)
 			{
 				MaketId = string.Empty;
 				base.StepPrice = 1m;
