@@ -89,16 +89,16 @@ namespace EntrustAll.View
                 txtEnabledAmount.Text = "最大可摘数量：";
                 btnSubmit.Content = "卖出";
             }
-            List<Tuple<string, string>> TripL = IniOperate.GetPagePartList(COM.XmlOperate.enumBizType.Hszr, "Buy");
-            if (TripL == null)
+            List<Tuple<string, string>> listContent = IniOperate.GetPagePartList(COM.XmlOperate.enumBizType.Hszr, "Buy");
+            if (listContent == null)
             {
                 return;
             }
-            this.txtCode.LabelContent = IniOperate.GetContentStr(TripL, "Code");
-            this.txtName.Text = IniOperate.GetContentStr(TripL, "Name");
-            this.cmbAccount.LabelContent = IniOperate.GetContentStr(TripL, "Account");
+            this.txtCode.LabelContent = IniOperate.GetContentStr(listContent, "Code");
+            this.txtName.Text = IniOperate.GetContentStr(listContent, "Name");
+            this.cmbAccount.LabelContent = IniOperate.GetContentStr(listContent, "Account");
             this.txtPrice.LabelContent = "摘单价格：";
-            this.txtBalance.Text = IniOperate.GetContentStr(TripL, "CanUseBalance");
+            this.txtBalance.Text = IniOperate.GetContentStr(listContent, "CanUseBalance");
             this.btnAll.Content = IniOperate.GetContentStr(CNResource.LstEntrustBase, "BtnAmountAll");
 
             this.btn2.Content = IniOperate.GetContentStr(CNResource.LstEntrustBase, "BtnAmount2");

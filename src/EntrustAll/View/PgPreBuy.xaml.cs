@@ -172,13 +172,13 @@ public partial class PgPreBuy : Page, IUpdataUC
             return;
         }
 
-        HangPreBuyModel otemp = SelectModel as HangPreBuyModel;
-        if (otemp == null)
+        HangPreBuyModel model = SelectModel as HangPreBuyModel;
+        if (model == null)
         {
             return;
         }
 
-        vm.SubmitSelect(otemp);
+        vm.SubmitSelect(model);
     }
 
     private void dgHold_MouseDoubleClick(object sender, MouseButtonEventArgs e)

@@ -97,11 +97,11 @@ namespace EntrustAll.ViewModel
 
         public override bool SendEntrust(out string result)
         {
-            string flag = IsNoName ? "2":"1";
+            string entrustProp = IsNoName ? "2":"1";
             
-            int needSelectAccountPasswordType;
+            int entrustNo;
             isOK = Eirt.Trade.HangT2.T2Func.SubmitHangEntrust(this.SelectAccount.TradeAccount, this.StockCode, this.Amount, this.Price,
-                "1", "1", flag, string.Empty, string.Empty, out result, out needSelectAccountPasswordType);
+                "1", "1", entrustProp, string.Empty, string.Empty, out result, out entrustNo);
             return isOK;
         }
 

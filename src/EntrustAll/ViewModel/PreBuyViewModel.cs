@@ -145,8 +145,8 @@ namespace EntrustAll.ViewModel
                 string result;
                 string autoFund = model.IsNoName ? "2" : "1";//0 管理资金，不占委托 1 占委托资金 2 根据具体的资金下单并自动分配资金。实际客户不会使用‘2’
                 int entrustNo;
-                bool flag = Eirt.Trade.HangT2.T2Func.SubmitHangEntrust(model.TradeAccount, model.StockCode, model.OrderAmount, model.OrderPrice, "1", "1", autoFund, string.Empty, string.Empty, out result, out entrustNo);
-                if (!flag)
+                bool isOK = Eirt.Trade.HangT2.T2Func.SubmitHangEntrust(model.TradeAccount, model.StockCode, model.OrderAmount, model.OrderPrice, "1", "1", autoFund, string.Empty, string.Empty, out result, out entrustNo);
+                if (!isOK)
                 {
                     //未成功的放回列表，可再次提交
                     Application.Current.Dispatcher.Invoke(new Action(() => this.Add2LstInternal(model)));
@@ -154,7 +154,7 @@ namespace EntrustAll.ViewModel
                 if (HangSettings.DisplayResult)
                 {
                     string strMsg;
-                    if (flag)
+                    if (isOK)
                     {
                         strMsg = IniOperate.GetDisplaySetting("PreBuy", "EntrustOK", enumBizType.Hang);
                     }

@@ -342,17 +342,17 @@ namespace EntrustAll.ViewModel
             isAllSuccess = true;
 
             string msg = string.Empty;
-            string entNo;
+            string resultTemp;
             if (isSubmitAll)
             {
                 foreach (var model in lstPreBuy)
                 {
                     var entrustProp = model.IsNoName ? "2" : "1";
                     int entrustNo;
-                    isOK = T2Func.SubmitHangEntrust(model.TradeAccount, model.StockCode, model.OrderAmount, model.OrderPrice, "2", "1", entrustProp, string.Empty, string.Empty, out entNo, out entrustNo);
+                    isOK = T2Func.SubmitHangEntrust(model.TradeAccount, model.StockCode, model.OrderAmount, model.OrderPrice, "2", "1", entrustProp, string.Empty, string.Empty, out resultTemp, out entrustNo);
                     if (!isOK)
                     {
-                        msg = entNo;
+                        msg = resultTemp;
                         isAllSuccess = false;
 
                         model.PreEntrustFlag = false;
@@ -371,10 +371,10 @@ namespace EntrustAll.ViewModel
                     {
                         var entrustProp = model.IsNoName ? "2" : "1";
                         int entrustNo;
-                        isOK = T2Func.SubmitHangEntrust(model.TradeAccount, model.StockCode, model.OrderAmount, model.OrderPrice, "2", "1", entrustProp, string.Empty, string.Empty, out entNo, out entrustNo);
+                        isOK = T2Func.SubmitHangEntrust(model.TradeAccount, model.StockCode, model.OrderAmount, model.OrderPrice, "2", "1", entrustProp, string.Empty, string.Empty, out resultTemp, out entrustNo);
                         if (!isOK)
                         {
-                            msg = entNo;
+                            msg = resultTemp;
                             isAllSuccess = false;
 
                             model.PreEntrustFlag = false;
