@@ -54,7 +54,7 @@ public partial class PgPreBuy : Page, IUpdataUC
 
         FormatterHelper.DisplayDatagrid(dgPre.Columns, "dgvHangPreEntrust", 990000);
 
-        FormatterHelper.DisplayDatagrid(dgHold.Columns, "dgvHangHold", 305686);
+        FormatterHelper.DisplayDatagrid(dgHold.Columns, "dgvHangHold", Erit.SpotSale.T2.T2FuncCons.QueryHold);
 
         vm = new EntrustAll.ViewModel.PreBuyViewModel();
         this.DataContext = vm;

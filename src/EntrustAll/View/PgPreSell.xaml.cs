@@ -53,7 +53,7 @@ public partial class PgPreSell : Page, IUpdataUC
 
         FormatterHelper.DisplayDatagrid(dgPreSell.Columns, "dgvHangPreEntrust", 990000);
 
-        FormatterHelper.DisplayDatagrid(dgHold.Columns, "dgvHangHold", 305686);
+        FormatterHelper.DisplayDatagrid(dgHold.Columns, "dgvHangHold", Erit.SpotSale.T2.T2FuncCons.QueryHold);
 
         vm = new EntrustAll.ViewModel.PreSellViewModel();
         this.DataContext = vm;
